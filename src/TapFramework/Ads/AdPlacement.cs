@@ -1,0 +1,11 @@
+namespace TapFramework.Ads
+{
+    public enum AdPlacement
+    {
+        Currency,
+        DoubleSpin,
+        DoubleGift,
+        LevelPack,
+        LevelSpin
+    }
+}
