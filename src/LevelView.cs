@@ -336,7 +336,7 @@ public class LevelView : MonoBehaviour
                 activationSubsequence.Enqueue(energizeSequence);
             }
             else {
-                tileView.Energize();
+                tileView.Energize(0, false);
             }
         }
         foreach (var connection in connectionData.nextTileConnections) {
