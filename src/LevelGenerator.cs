@@ -184,7 +184,7 @@ public static class LevelGenerator
                 tile.Initialize();
             }
 
-            if (rotatableTiles.Any(x => !x.IsProperlyRotated()) && !IsWon(levelModel, tiles))
+            if (rotatableTiles.Any(x => !x.IsProperlyRotated()) && !IsWon(levelModel))
             {
                 return levelModel;
             }
@@ -225,20 +225,15 @@ public static class LevelGenerator
     }
 
     /// <summary>
-    /// Runs the energizing pass of GameplayModel on the rotated layers, then clears the tiles again.
+    /// Plays the level's start through GameplayModel; the game's own model energizes the level
+    /// anew when it starts, so the energy left here does no harm.
     /// </summary>
-    private static bool IsWon(LevelModel levelModel, List<TileModel> tiles)
+    private static bool IsWon(LevelModel levelModel)
     {
-        tiles.ForEach(x => x.DeenergizeAndClearRecursiveCheck(true));
+        GameplayModel gameplayModel = new GameplayModel(levelModel);
+        gameplayModel.PointsChanged = () => { };
+        gameplayModel.Initialize();
 
-        foreach (SourceTileModel sourceTile in levelModel.sourceTiles)
-        {
-            sourceTile.RecursivlyEnergize(new List<TileConnectionData>(), true);
-        }
-
-        bool won = levelModel.destinationTiles.All(x => x.IsEnergized());
-        tiles.ForEach(x => x.DeenergizeAndClearRecursiveCheck(true));
-
-        return won;
+        return gameplayModel.CheckVictoryConditions();
     }
 }

@@ -45,13 +45,6 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => Register(new Sequence());
 
-        /// <summary>Tweens that are alive (running or waiting for their delay), a Sequence counting once.</summary>
-        public static int TotalPlayingTweens()
-        {
-            Prune();
-            return tweens.Count;
-        }
-
         /// <summary>Stand-in only: the playing tweens that will end by themselves (no infinite loops).</summary>
         public static int TotalFiniteTweens()
         {

@@ -196,19 +196,24 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            foreach (var gameObject in sceneObjects.ToArray())
+            // Objects that an OnDestroy makes go too.
+            while (sceneObjects.Count > 0)
             {
-                foreach (var component in gameObject.components.ToArray())
+                var batch = sceneObjects.ToArray();
+                sceneObjects.Clear();
+                foreach (var gameObject in batch)
                 {
-                    if (component is MonoBehaviour behaviour && behaviour.awoken && !behaviour.destroyed)
+                    foreach (var component in gameObject.components.ToArray())
                     {
-                        Messages.Send(behaviour, "OnDestroy");
+                        if (component is MonoBehaviour behaviour && behaviour.awoken && !behaviour.destroyed)
+                        {
+                            Messages.Send(behaviour, "OnDestroy");
+                        }
+                        component.destroyed = true;
                     }
-                    component.destroyed = true;
+                    gameObject.destroyed = true;
                 }
-                gameObject.destroyed = true;
             }
-            sceneObjects.Clear();
             pending.Clear();
             now = 0;
             frameCount = 0;
