@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var value) ? value : new Color(0, 0, 0, 0); }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
         public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out var value) ? value : 0; }
     }

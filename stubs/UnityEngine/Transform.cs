@@ -100,13 +100,13 @@ namespace UnityEngine
             return new Vector3(v.x * cos - v.y * sin, v.x * sin + v.y * cos, v.z);
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        private Vector3 TransformPoint(Vector3 point)
         {
             Vector3 scale = lossyScale;
             return position + RotateZ(new Vector3(point.x * scale.x, point.y * scale.y, point.z * scale.z), rotation.eulerAngles.z);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        private Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 scale = lossyScale;
             Vector3 local = RotateZ(point - position, -rotation.eulerAngles.z);

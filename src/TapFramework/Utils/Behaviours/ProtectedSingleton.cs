@@ -7,22 +7,9 @@ namespace TapFramework.Utils.Behaviours
     /// </summary>
     public abstract class ProtectedSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
-        private static T cached;
-
         protected static T instance
         {
-            get
-            {
-                if (cached == null)
-                {
-                    cached = Object.FindObjectOfType<T>();
-                    if (cached == null)
-                    {
-                        cached = new GameObject(typeof(T).Name).AddComponent<T>();
-                    }
-                }
-                return cached;
-            }
+            get { return Singleton<T>.Instance; }
         }
     }
 }
