@@ -193,8 +193,9 @@ public class GameplayModel
                     tileConnectionDataList.Remove(jointData);
                     tempJointData = jointData.nextTileConnections.Find(x => x.direction == connection.direction && x.joint);
                 }
-                // Throws if the last joint has no outgoing connection in the same direction.
-                connection.target = jointData.nextTileConnections.Find(x => x.direction == connection.direction).target;
+                // A last joint with no outgoing connection in the same direction ends the beam
+                // there: the target is null and the passing tiles mark where it stops.
+                connection.target = jointData.nextTileConnections.Find(x => x.direction == connection.direction)?.target;
             }
             RecurseParseGameplayEventdata(connection.target, tileConnectionDataList);
         }

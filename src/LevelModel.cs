@@ -139,19 +139,19 @@ public class LevelModel : IDeepCloneable<LevelModel>
 
     /// <summary>
     /// Clears the grid cell and removes the tile from whichever per-type and linked lists AddTile
-    /// put it in.
+    /// put it in. An empty cell gives null.
     /// </summary>
     public TileModel PopTile(int i, int j)
     {
         TileModel tile = GetTile(i, j);
 
-        if (tile != null)
+        if (tile == null)
         {
-            tiles[i][j] = null;
+            return null;
         }
+
+        tiles[i][j] = null;
         
-        // The null check above guards only the grid write; an empty cell still reaches
-        // tile.tileType here and throws.
         switch (tile.tileType)
         {
             case TileType.Destination:

@@ -193,15 +193,16 @@ public class SourceTileModel : TileModel
     }
 
     /// <summary>
-    /// Entry point of a pass. Point2D.zero makes the base method take the first layer whatever its
-    /// connections. The loop body ignores its layer, and later calls return false once that layer
-    /// is marked checked.
+    /// Entry point of a pass. Point2D.zero makes the base method take the first layer not yet
+    /// checked, whatever its connections, so each call energizes the next layer. Later layers hang
+    /// off the first layer's entry by a zero-direction link, as a teleport jump does, so the walk
+    /// from the list's first entry reaches them all.
     /// </summary>
     public void RecursivlyEnergize(List<TileConnectionData> tileConnections, bool rotated)
     {
         foreach (ConnectionLayer connectionLayer in rotatedConnectionLayers)
         {
-            base.RecursivlyEnergize(tileConnections, Point2D.zero, null, rotated);
+            base.RecursivlyEnergize(tileConnections, Point2D.zero, tileConnections.FirstOrDefault(), rotated);
         } 
     }
 
@@ -538,7 +539,7 @@ public class TileModel
     {
         foreach (ConnectionLayer connectionLayer in rotated ? rotatedConnectionLayers : connectionLayers)
         {
-            if (connectionLayer.connections.Contains(connection) || connection == Point2D.zero)
+            if (connectionLayer.connections.Contains(connection) || (connection == Point2D.zero && !connectionLayer.recursivelyChecked))
             {
                 if (connectionLayer.recursivelyChecked)
                 {

@@ -25,6 +25,13 @@ public class GameJobTests
         Assert.Equal(new[] { "0 E", "1 S" }, TestScene.Lasers());
         Assert.True(levelView.tiles[1].energized);
         Assert.False(levelView.tiles[4].energized);
+
+        // A source with two layers sends a beam from each.
+        var layers = new System.Collections.Generic.List<ConnectionLayer> { new ConnectionLayer(new System.Collections.Generic.List<Point2D> { Point2D.E }), new ConnectionLayer(new System.Collections.Generic.List<Point2D> { Point2D.N }) };
+        levelView = TestScene.Start(TestScene.Level(3, 3, false, new SerializedTileModel(TileType.Source, Point2D.zero, 0, 0, layers, false),
+            TestScene.Tile(1, TileType.Destination, 2, 0), TestScene.Tile(2, TileType.Destination, 0, 2)));
+        Assert.Equal(new[] { "0 E", "0 N" }, TestScene.Lasers());
+        Assert.True(levelView.tiles[1].energized && levelView.tiles[2].energized);
     }
 
     [Fact]

@@ -83,6 +83,14 @@ public class ModelRulesTests
         Assert.Equal(new[] { 1, 2 }, edge.passingTilesID);
         Assert.Equal(3, edge.target.currentTileID);
         Assert.True(Lit(model, 3));
+
+        // A tunnel that turns away gives no onward edge in the beam's direction: the beam ends in it.
+        GameplayModel bent = Play(3, 2,
+            T(TileType.Source, 0, 0, 0, 0, E),
+            T(TileType.Tunnel, 1, 0, 1, 0, W, N));
+        SingleConnection ending = bent.GetCurrentConnectionData().tileConnections[0][0].nextTileConnections.Single();
+        Assert.Equal(new[] { 1 }, ending.passingTilesID);
+        Assert.Null(ending.target);
     }
 
     [Fact]
@@ -213,7 +221,7 @@ public class ModelRulesTests
         Assert.Empty(level.linkedTiles);
         Assert.Null(level.GetTile(5));
         Assert.Equal(-1, level.FindHighestTileID());
-        Assert.ThrowsAny<Exception>(() => level.PopTile(new Point2D(1, 1)));
+        Assert.Null(level.PopTile(new Point2D(1, 1)));
     }
 
     [Fact]
