@@ -171,9 +171,9 @@ public class ConnectionView : MonoBehaviour
         else
         {
             // Without animation, lengthToBeAnimated keeps its old value, so the reported time
-            // comes from the previous animated call. Update then snaps to full length on its first
-            // frame.
+            // comes from the previous animated call. Update starts from full length and keeps it.
             laserRenderer.Length = length;
+            animationStartingSize = length;
         }
         targetAnimationTime = AnimationConstants.Instance.CONNECTION_ANIMATION_DURATION * lengthToBeAnimated;
         laserRenderer.enabled = true;

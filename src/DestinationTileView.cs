@@ -122,8 +122,9 @@ public class DestinationTileView : TileView
     private void HapticFeedback()
     {
         // An exact compare against 1 works because DOFloat ends on its target value and SetFloat
-        // writes 1 directly.
-        if (this.IsEnergizedAnimation())
+        // writes 1 directly. A fill completed early by a deenergize finds the tile no longer
+        // energized.
+        if (this.energized && this.IsEnergizedAnimation())
         {
             TApi.TriggerHapticFeedback();
         }

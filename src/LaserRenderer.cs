@@ -128,10 +128,7 @@ public class LaserRenderer : MonoBehaviour
         triangles[11] = 5;
         uvs2[0] = new Vector2(0, 0);
         uvs2[1] = new Vector2(1, 0);
-        // uv2.y marks the fill split, but it is set only here and is not refreshed when Fill
-        // changes.
-        uvs2[2] = new Vector2(0, fill);
-        uvs2[3] = new Vector2(1, fill);
+        // uv2.y marks the fill split at vertices 2 and 3; UpdateMesh sets it from Fill.
         uvs2[4] = new Vector2(0, 1);
         uvs2[5] = new Vector2(1, 1);
         mesh.vertices = vertices;
@@ -148,9 +145,12 @@ public class LaserRenderer : MonoBehaviour
         vertices[3] = new Vector2(0.5f, fill);
         vertices[4] = new Vector2(-0.5f, 1);
         vertices[5] = new Vector2(0.5f, 1);
+        uvs2[2] = new Vector2(0, fill);
+        uvs2[3] = new Vector2(1, fill);
         // The mesh runs from 0 to 1 in local Y, so the beam starts at Offset and reaches Offset
         // plus Length.
         Mesh.vertices = vertices;
+        Mesh.uv2 = uvs2;
     }
 
     private void UpdateTiling()

@@ -54,20 +54,21 @@ public class LevelView : MonoBehaviour
         // Kills running transform tweens so an earlier win's scale tweens cannot fight these.
         transform.DOKill();
         // The scale-up starts PRE_WIN_LEVEL_SIZE_ANIMATION_BEFORE seconds before the shake ends,
-        // and its completion stops the shake.
+        // and its completion stops the shake if that comes first.
         transform.DOScale(new Vector3(targetLevelSize, targetLevelSize, targetLevelSize),
                           AnimationConstants.Instance.PRE_WIN_LEVEL_SIZE_ANIMATION_TIME).SetDelay(AnimationConstants.Instance.PRE_WIN_DURATION - AnimationConstants.Instance.PRE_WIN_LEVEL_SIZE_ANIMATION_BEFORE)
                .SetEase(AnimationConstants.Instance.PRE_WIN_LEVEL_SIZE_EASING)
                .OnComplete(() => { animateWin = false; });
-        // Both scale tweens run from the same delay base, so the scale-back can start while the
-        // scale-up is still running; the easings and times decide which one shows.
+        // The scale-back starts when the shake window ends, or when the scale-up ends if that is
+        // later, so the two scale tweens never run at once.
         transform.DOScale(new Vector3(levelSize, levelSize, levelSize),
                           AnimationConstants.Instance.POST_WIN_LEVEL_SIZE_ANIMATION_TIME)
                .SetEase(AnimationConstants.Instance.POST_WIN_LEVEL_SIZE_EASING)
-               .SetDelay(AnimationConstants.Instance.PRE_WIN_DURATION);
+               .SetDelay(Mathf.Max(AnimationConstants.Instance.PRE_WIN_DURATION, AnimationConstants.Instance.PRE_WIN_DURATION - AnimationConstants.Instance.PRE_WIN_LEVEL_SIZE_ANIMATION_BEFORE + AnimationConstants.Instance.PRE_WIN_LEVEL_SIZE_ANIMATION_TIME));
         // Zero-length move snaps the board back to its resting position once the shake window
-        // ends.
-        transform.DOLocalMove(position, 0).SetDelay(AnimationConstants.Instance.PRE_WIN_DURATION);
+        // ends, and stops the shake if the scale-up has not.
+        transform.DOLocalMove(position, 0).SetDelay(AnimationConstants.Instance.PRE_WIN_DURATION)
+               .OnComplete(() => { animateWin = false; });
         animateWin = true;
         // Always 0, so callers get no wait time from this call.
         return 0.0f;

@@ -147,6 +147,7 @@ namespace UnityEngine
         public static int Abs(int value) { return Math.Abs(value); }
 
         public static float Min(float a, float b) { return a < b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
 
         public static float Min(params float[] values)
         {
