@@ -137,13 +137,11 @@ public class AudioController : Singleton<AudioController>
         {
             Instance.teleportAudioSource.Play();
             Instance.teleportAudioSourceLocked = true;
-            // This must match the unlock method name below even though it does not match the
-            // teleport naming.
-            Instance.Invoke("UnlockWifiAudioSource", 0.2f);
+            Instance.Invoke("UnlockTeleportAudioSource", 0.2f);
         }
     }
 
-    public void UnlockWifiAudioSource()
+    public void UnlockTeleportAudioSource()
     {
         teleportAudioSourceLocked = false;
     }

@@ -184,14 +184,14 @@ public class GameplayModel
                 connection.passingTilesID.Add(jointData.currentTileID);
                 tileConnectionDataList.Remove(jointData);
                     
-                var tempJointData = jointData.nextTileConnections.Find(x => x.direction == connection.direction && x.joint);
+                var jointConnection = jointData.nextTileConnections.Find(x => x.direction == connection.direction && x.joint);
 
-                while(tempJointData != null)
+                while(jointConnection != null)
                 {
-                    jointData = tempJointData.target;
+                    jointData = jointConnection.target;
                     connection.passingTilesID.Add(jointData.currentTileID);
                     tileConnectionDataList.Remove(jointData);
-                    tempJointData = jointData.nextTileConnections.Find(x => x.direction == connection.direction && x.joint);
+                    jointConnection = jointData.nextTileConnections.Find(x => x.direction == connection.direction && x.joint);
                 }
                 // A last joint with no outgoing connection in the same direction ends the beam
                 // there: the target is null and the passing tiles mark where it stops.
@@ -216,14 +216,14 @@ public class GameplayModel
     }
     private void CalculatePoints()
     {
-        int first = 0;
-        int second = levelModel.starTiles.Count;
+        int collected = 0;
+        int total = levelModel.starTiles.Count;
 
         // The first call sets Points to zero stars collected out of the total. PointsChanged then
         // fires only when the collected count differs from the stored one.
         if(Points == null)
         {
-            Points = new Tuple<int, int>(first, second);
+            Points = new Tuple<int, int>(collected, total);
         }
 
         for (int x = 0; x < levelModel.size.x; x++)
@@ -239,14 +239,14 @@ public class GameplayModel
 
                 if (tile.IsEnergized())
                 {
-                    first++;
+                    collected++;
                 }
             }
         }
 
-        if(Points.first != first)
+        if(Points.first != collected)
         {
-            Points = new Tuple<int, int>(first, second);
+            Points = new Tuple<int, int>(collected, total);
 
             PointsChanged.Dispatch();
         }

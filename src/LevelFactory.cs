@@ -34,10 +34,10 @@ public static class LevelFactory
     /// </summary>
     public static SerializedLevelModel SerializeLevelModel(LevelModel levelModel)
     {
-        var t = ScriptableObject.CreateInstance<SerializedLevelModel>();
-        t.size = levelModel.size;
+        var serializedLevelModel = ScriptableObject.CreateInstance<SerializedLevelModel>();
+        serializedLevelModel.size = levelModel.size;
 
-        t.serializedTiles = new List<SerializedTileModel>();
+        serializedLevelModel.serializedTiles = new List<SerializedTileModel>();
 
         for (int x = 0; x < levelModel.size.x; x++)
         {
@@ -46,11 +46,11 @@ public static class LevelFactory
                 var tile = levelModel.GetTile(x, y);
                 if (tile != null)
                 {
-                    t.serializedTiles.Add(TileFactory.SerializeTileModel(tile));
+                    serializedLevelModel.serializedTiles.Add(TileFactory.SerializeTileModel(tile));
                 }
             }
         }
 
-        return t;
+        return serializedLevelModel;
     }
 }

@@ -20,9 +20,9 @@ public class LevelViewFactory : Singleton<LevelViewFactory> {
         float SAFE_WIDTH = TApi.SafeArea.width;
         float CAMERA_HEIGHT = Singleton<LevelViewFactory>.Instance.gameplayCamera.pixelHeight;
         float CAMERA_WIDTH = Singleton<LevelViewFactory>.Instance.gameplayCamera.pixelWidth;
-        var size_shift = levelModel.FindRealContentSizeAndShift();
-        var levelHeight = (float)size_shift.first.y;
-        var levelWidth = (float)size_shift.first.x;
+        var sizeAndShift = levelModel.FindRealContentSizeAndShift();
+        var levelHeight = (float)sizeAndShift.first.y;
+        var levelWidth = (float)sizeAndShift.first.x;
         var CAMERA_ORTHO_BASED_HEIGHT = Singleton<LevelViewFactory>.Instance.gameplayCamera.orthographicSize * 2f;
         var CAMERA_RATIO_BASED_WIDTH = Singleton<LevelViewFactory>.Instance.gameplayCamera.aspect * CAMERA_ORTHO_BASED_HEIGHT;
         var HEIGHT_SCALE = SAFE_HEIGHT / CAMERA_HEIGHT;

@@ -585,11 +585,11 @@ public class TileModel
         {
             if (adjacentTile.HasConnection(connection.Opposite(), rotated))
             {
-                bool alreadyExists = adjacentTile.RecursivlyEnergize(tileConnections, connection.Opposite(), currentTileConnectionData, rotated);
+                bool newlyEnergized = adjacentTile.RecursivlyEnergize(tileConnections, connection.Opposite(), currentTileConnectionData, rotated);
 
                 // The target was already energized, so an edge is added only if that tile has no
                 // edge back to this one, which avoids recording the same link in both directions.
-                if (!alreadyExists)
+                if (!newlyEnergized)
                 {
                     List<TileConnectionData> tilesDataConnectedWithAdjacentTile = tileConnections.FindAll(x => x.currentTileID == adjacentTile.id);
 
