@@ -225,7 +225,7 @@ public class ConnectionView : MonoBehaviour
                     nonReflectionRight.Play();
                     // Particles sit where the filled part ends (fill × length) plus the offset and
                     // a fixed 0.275 gap.
-                    nonReflectionTransform.localPosition = (Vector2) new Vector2(nonReflectionTransform.localPosition.x, fill * length + offset + 0.275f);
+                    nonReflectionTransform.localPosition = new Vector2(nonReflectionTransform.localPosition.x, fill * length + offset + 0.275f);
                 }
             }
         }

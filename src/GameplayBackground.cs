@@ -25,7 +25,7 @@ public class GameplayBackground : Singleton<GameplayBackground>
     {
         this.particles = particles;
         spriteRenderer.sprite = sprite;
-        bgTransform.localScale = (Vector2) new Vector2(cam.orthographicSize * 2 * cam.aspect, cam.orthographicSize * 2);
+        bgTransform.localScale = new Vector2(cam.orthographicSize * 2 * cam.aspect, cam.orthographicSize * 2);
         // Each call makes new copies of the particle prefabs, so calling Configure again adds more
         // systems.
         StartParticles();
@@ -35,8 +35,7 @@ public class GameplayBackground : Singleton<GameplayBackground>
     {
         // Stops any earlier flash tweens so a repeat win starts again from transparent.
         effectRenderer.DOKill();
-        Color c = Color.white;
-        effectRenderer.color = c.WithAlpha(0);
+        effectRenderer.color = Color.white.WithAlpha(0);
         effectRenderer.DOFade(AnimationConstants.Instance.PRE_WIN_FLASH_ALHPA, AnimationConstants.Instance.PRE_WIN_DURATION);
         // At the end of the pre-win phase, alpha jumps to the post-win value, then fades to 0 over
         // the post-win phase.

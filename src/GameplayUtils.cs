@@ -9,8 +9,7 @@ public static class GameplayUtils
     /// </summary>
     public static Point2D RotateConnection(Point2D connectionToRotate, int rot)
     {
-        var dir = Point2D.FromDirection((DirectionTetra)(((int)connectionToRotate.ToDirection() + rot) % System.Enum.GetNames(typeof(DirectionTetra)).Length));
-        return dir;
+        return Point2D.FromDirection((DirectionTetra)(((int)connectionToRotate.ToDirection() + rot) % System.Enum.GetNames(typeof(DirectionTetra)).Length));
     }
 
     public static ConnectionLayer RotateConnectionLayer(ConnectionLayer layerToRotate, int rot)
